@@ -1,0 +1,21 @@
+using System.ServiceModel;
+
+namespace KactusDiscovery
+{
+    /// <summary>
+    /// Builds the session channel to the application server at net.tcp://host:port/ followed by
+    /// the contract's name. Security is off, since Windows transport security does not run
+    /// under Mono.
+    /// </summary>
+    public class ServiceWrapper<T>
+    {
+        public T Channel { get; private set; }
+
+        public ServiceWrapper(string host, string port)
+        {
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
+            Channel = factory.CreateChannel();
+        }
+    }
+}
