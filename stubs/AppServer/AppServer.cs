@@ -75,7 +75,7 @@ namespace AppServerStub
             return Provider("AS_GetRecords", ProviderName, Count, Options, CommandText, Params, OwnerData);
         }
 
-        public object AS_DataRequest(string ProviderName, object[] Data) { return Provider("AS_DataRequest", ProviderName, Data); }
+        public object AS_DataRequest(string ProviderName, object[] Data) { return Provider("AS_DataRequest", ProviderName, (object)Data); }
 
         public object AS_GetProviderNames()
         {
@@ -97,7 +97,7 @@ namespace AppServerStub
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            Call("Generic", pDataIN);
+            Call("Generic", (object)pDataIN);
             pDataOUT = pDataIN;
             return pDataIN.Length;
         }
@@ -118,15 +118,15 @@ namespace AppServerStub
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Call("GenerarRMT", pDataIN);
+            Call("GenerarRMT", (object)pDataIN);
             return pDataIN.Length;
         }
 
-        public void AsignaEmpresa(object[] pDataIN) { Call("AsignaEmpresa", pDataIN); }
+        public void AsignaEmpresa(object[] pDataIN) { Call("AsignaEmpresa", (object)pDataIN); }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Call("EjecutarSQL", pDataIN);
+            Call("EjecutarSQL", (object)pDataIN);
             return Echo(pDataIN, out pDataOUT, out pStError);
         }
 
