@@ -90,14 +90,15 @@ namespace KNmRalrenexBD
         #region "Implementacion AppServer"
 
         /// <summary>
-        /// Each call builds a new channel and drops the reference to the previous one without
-        /// closing it.
+        /// Each call builds a new channel and aborts the previous one, which may already have
+        /// faulted after a lost connection.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
             var discoveryTools = new ServiceWrapper<ServiceReference.IKNmRalrenexWCF>(valueA, valueB);
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = discoveryTools.Channel;
         }
       
@@ -670,7 +671,7 @@ namespace KNmRalrenexBD
         #region IDisposable Members
         /// <summary>
         /// Close on a faulted channel throws, so a faulted channel is aborted instead. Only the
-        /// current channel is closed. Channels replaced by Set_Appserver are not closed here.
+        /// current channel is open here, since Set_Appserver aborts the ones it replaces.
         /// </summary>
         public void Dispose()
         {
