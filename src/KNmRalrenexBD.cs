@@ -61,7 +61,7 @@ namespace KNmRalrenexBD
         /// Appended after the exception type name when a call fails on timeout or lost connection
         /// and is not retried. For example, "System.TimeoutException" followed by this text.
         /// </summary>
-        private const string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private const string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 
         public KNmRalrenex() {
@@ -261,7 +261,7 @@ namespace KNmRalrenexBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + InactivityMessage);
 
             }
             catch (Exception e)
@@ -288,7 +288,7 @@ namespace KNmRalrenexBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception e)
@@ -315,7 +315,7 @@ namespace KNmRalrenexBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception e)
@@ -344,7 +344,7 @@ namespace KNmRalrenexBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception e)
@@ -374,7 +374,7 @@ namespace KNmRalrenexBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception e)
@@ -455,11 +455,11 @@ namespace KNmRalrenexBD
             {
                 // Unlike the data calls, Generic is not retried after a lost connection or a
                 // timeout.
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + InactivityMessage);
             }
 
             catch (Exception e)
@@ -480,11 +480,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -503,11 +503,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -535,11 +535,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -562,11 +562,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -588,11 +588,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
@@ -655,11 +655,11 @@ namespace KNmRalrenexBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception e)
             {
