@@ -553,8 +553,7 @@ namespace KNmRalrenexBD
             try
             {
                 object[] auxdata = (Object[])pDataIN;
-                int rv = com.GenerarRMT(auxdata);
-                return rv;
+                return com.GenerarRMT(auxdata);
             }
             catch (System.ServiceModel.FaultException e)
             {
