@@ -695,6 +695,6 @@ namespace KNmRalrenexBD
 
         }
 
-        #endregion "IDiposable"
+        #endregion "IDisposable"
     }
 }
